@@ -59,10 +59,17 @@ namespace GalvaBex
       }
 
       [Fact]
-      public void UnknownHiveEndsWithExitCodeTwo()
+      public void MistakesEndWithExitCodeOneAndWriteNothing()
       {
-         Assert.Equal(2, Run(@"""/p:HKXX\" + TestKey + @""" /k:Name /v:x"));
+         Assert.Equal(1, Run(@"""/p:HKXX\" + TestKey + @""" /k:Name /v:x"));
+         Assert.Equal(1, Run(@"""/p:HKCU\" + TestKey + @""" /k:Count /v:DWORD:XY"));
          Assert.Null(Registry.CurrentUser.OpenSubKey(TestKey));
+      }
+
+      [Fact]
+      public void FailureEndsWithExitCodeTwo()
+      {
+         Assert.Equal(2, Run("/p"));
       }
    }
 }

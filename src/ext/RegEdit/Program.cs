@@ -35,16 +35,19 @@ namespace GalvaBex
                      messageText += string.Format("- {0}\r\n", e);
 
                   MessageBox.Show(messageText, title);
-                  exitCode = 1;
                }
+
+               exitCode = 1;
             }
+            else
+            {
+               rkw = ra.Hive.CreateSubKey(ra.HivePath);
 
-            rkw = ra.Hive.CreateSubKey(ra.HivePath);
+               if (!string.IsNullOrEmpty(ra.Key))
+                  rkw.SetValue(ra.Key, ra.Value);
 
-            if (!string.IsNullOrEmpty(ra.Key))
-               rkw.SetValue(ra.Key, ra.Value);
-
-            rkw.Close();
+               rkw.Close();
+            }
          }
          catch (Exception e)
          {
