@@ -125,13 +125,13 @@ namespace GalvaBex
                   break;
 
                case "/v":
-                  string[] val2 = val.Split(new char[] { ':' }, 2);
+                  string[] valueParts = val.Split(new char[] { ':' }, 2);
 
-                  if (val2.Length == 2 && val2[0].ToUpperInvariant() == "DWORD")
+                  if (valueParts.Length == 2 && valueParts[0].ToUpperInvariant() == "DWORD")
                   {
                      try
                      {
-                        Value = Convert.ToInt32(val2[1], 16);
+                        Value = Convert.ToInt32(valueParts[1], 16);
                      }
                      catch (Exception)
                      {
